@@ -1,0 +1,9 @@
+namespace GoogleMobileAds.Api
+{
+    /// Type of native ad to create.
+    public enum NativeAdType
+    {
+        // Custom native ad.
+        CustomTemplate,
+    }
+}
