@@ -179,7 +179,7 @@ public class PlaylistSceneScript : MonoBehaviour {
 
 	/// <summary>
 	/// An empty category goes home after clearing the song. Choosing the current category or filter
-	/// again clears it (toggle). Note that PlayerPrefs still stores the code that was pressed.
+	/// again clears it (toggle). Note that PlayerPrefs still stores the filter code that was pressed.
 	/// </summary>
 	public void Button_Page_Switcher_Click(string p_strCategory) {
 		if (p_strCategory == string.Empty) {
@@ -192,7 +192,7 @@ public class PlaylistSceneScript : MonoBehaviour {
 				}else{
 					songController.SongCategory = p_strCategory;
 				}
-				PlayerPrefs.SetString ("SongCategory", p_strCategory);
+				PlayerPrefs.SetString ("SongCategory", songController.SongCategory);
 			}else{
 				if (songController.FilterCategory == p_strCategory) {
 					songController.FilterCategory = string.Empty;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Songinstrument.Scripts.Controller;
 using Midi;
 
 /// <summary>
@@ -291,6 +290,7 @@ public class SongController : MonoBehaviour {
         activeSong = SongList.Find(delegate(Song oFind) {
             return oFind.ID == p_strID;
         });
+        activeSong.lyrics.Clear();
 
         activeSong.Content = LoadLyricsFile(activeSong.ID);
         if (activeSong.Content == string.Empty)
@@ -449,8 +449,8 @@ public class SongController : MonoBehaviour {
         // Only the last two tracks play. ProcessMidi halves the volume of the last one.
         int track1 = midiFile.Tracks - 2, track2 = midiFile.Tracks - 1;
 
-        MidiEvent midiEvent1 = midiFile.Events[track1][idxTrack1];
-        MidiEvent midiEvent2 = midiFile.Events[track2][idxTrack2];
+        MidiEvent midiEvent1 = midiFile.Events[track1][idxTrack1++];
+        MidiEvent midiEvent2 = midiFile.Events[track2][idxTrack2++];
 
         // Time advances 5 ticks per step, and every event due by that tick is played before
         // waiting.
