@@ -14,6 +14,9 @@ public class JobTests {
 		Assert.Contains("scene: PlaylistScene", Game.Run("call PianoSceneScript.Button_Playlist_Click", "key Escape", "send English OnMouseDown"));
 		Assert.Equal("en", PlayerPrefs.GetString("Language"));
 		Assert.Contains("scene: PlaylistScene", Game.Run("key Escape", "send Start OnMouseDown"));
+		PlayerPrefs.SetString("Language", "id");
+		Player.Start(0);
+		Assert.Contains("scene: PianoPlayScene", Game.Run("send Start OnMouseDown"));
 	}
 
 	[Fact]
@@ -187,6 +190,7 @@ public class JobTests {
 		string changed = Game.Run("set speedSlider 87.9", "call PianoSceneScript.Button_OnSpeedChanged",
 			"set resizeSlider 150", "call PianoSceneScript.Button_OnResizeChanged",
 			"set tgl_RightHand false", "call PianoSceneScript.Button_SetAutoplay 1",
+			"set tgl_LeftHand false", "call PianoSceneScript.Button_SetAutoplay 2",
 			"set tgl_Lyrics false", "call PianoSceneScript.Button_SetAutoplay 3",
 			"call PianoSceneScript.Button_SettingsClose_Click", "show Canvas");
 		Assert.Equal(87, Game.Songs.PlayingSpeed);
@@ -195,12 +199,14 @@ public class JobTests {
 		Assert.Contains("pnlSettings (inactive)", changed);
 		Assert.Contains("pnlSongText (inactive)", changed);
 		Assert.False(Game.Settings.IsRightHandAutoplay);
+		Assert.False(Game.Settings.IsLeftHandAutoplay);
 		string shown = Game.Run("call PianoSceneScript.Button_Playlist_Click", "click C_01", "show Canvas");
 		Assert.Contains("speedSlider value=87", shown);
 		Assert.Contains("resizeSlider value=150", shown);
 		Assert.Contains("objPiano scale=(1.5, 1, 1)", shown);
 		Assert.Contains("tgl_RightHand isOn=False", shown);
-		Assert.Contains("tgl_LeftHand isOn=True", shown);
+		Assert.Contains("tgl_LeftHand isOn=False", shown);
+		Assert.Contains("tgl_Lyrics isOn=False", shown);
 	}
 
 	[Fact]

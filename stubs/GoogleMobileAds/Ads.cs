@@ -14,7 +14,6 @@ namespace GoogleMobileAds.Api {
 	}
 
 	public enum AdPosition {
-		Top,
 		Bottom
 	}
 
