@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public static class Scenes {
-	static readonly string[] NoteNames = { "C", "C#", "D", "D#", "E", "F", "F#", "G", "G#", "A", "A#", "B" };
-
 	/// <summary>The scenes in build order.</summary>
 	public static void Register() {
 		if (Engine.Scenes.Count > 0)
@@ -110,8 +108,9 @@ public static class Scenes {
 		}
 	}
 
+	/// <summary>The tone's name as the game names a note's bar, so keys, columns and bars agree.</summary>
 	static string Tone(int noteNumber) {
-		return NoteNames[noteNumber % 12] + (noteNumber / 12 - 1);
+		return new Midi.NoteOnEvent(0, noteNumber, 0, 0, 0).NoteName;
 	}
 
 	/// <summary>The columns the bars fall on, the bar prefab and the metronome's click.</summary>
