@@ -188,9 +188,9 @@ public class PianoPlayer : MonoBehaviour {
 			}
 			
 			bool blnAutoPlay = false;
-			// Tracks 0 and 1 are the right hand, tracks 2 and up the left hand; reads Track
-			// without a null check on nbNote.
-			if (nbNote.Track < 2) {
+			// Tracks 0 and 1 are the right hand, tracks 2 and up the left hand; an object without
+			// a NoteButton counts as the right hand.
+			if (nbNote == null || nbNote.Track < 2) {
 				if (gameController.IsRightHandAutoplay) {
 					blnAutoPlay = true;
 				}

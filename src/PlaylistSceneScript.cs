@@ -227,7 +227,7 @@ public class PlaylistSceneScript : MonoBehaviour {
 			songController.FilterCategory = string.Empty;
 			PlayerPrefs.SetString ("FilterCategory", string.Empty);
 			if (songController.PrevCategory != string.Empty) {
-				songController.SongCategory = songController.PrevCategory;
+				PlayerPrefs.SetString ("SongCategory", songController.SongCategory = songController.PrevCategory);
 			}
 			Application.LoadLevel(Application.loadedLevel);
 		}else{

@@ -24,6 +24,7 @@ public class ScrollingController : MonoBehaviour {
 	private long prevTime;
 	private bool isSongCompleted;
 	private int counter;
+	private double tickRemainder;
 
 	void Awake() {
 		GameObject pGameObject = GameObject.FindWithTag ("GameController");
@@ -193,8 +194,11 @@ public class ScrollingController : MonoBehaviour {
 			}
 		}
 		// Tick step = tempo(bpm) × speed% / 100 × seconds × ticks per quarter / 60. For example,
-		// 120 bpm at 100% with 480 ticks over 0.016 s gives 15.36, cut to 15 ticks.
-		currentIndex += (long)(songController.midiFile.Tempo * songController.PlayingSpeed / 100d * deltaTime * songController.midiFile.DeltaTicksPerQuarterNote / 60d); 
+		// 120 bpm at 100% with 480 ticks over 0.016 s gives 15.36: 15 ticks now, and the 0.36
+		// left over is carried to the next frame.
+		tickRemainder += songController.midiFile.Tempo * songController.PlayingSpeed / 100d * deltaTime * songController.midiFile.DeltaTicksPerQuarterNote / 60d; 
+		currentIndex += (long)tickRemainder;
+		tickRemainder -= (long)tickRemainder;
 		songController.CurrentIndex = currentIndex;
 		songController.IdxTrack0 = idxTrack0;
 		songController.IdxTrack1 = idxTrack1;
@@ -241,7 +245,10 @@ public class ScrollingController : MonoBehaviour {
 				songController.IsPlaying = true;
 				this.SetAnimationStatus(true, false);
 				this.SwitchPlayButton (false);
-				isSongCompleted = false;
+				// A song paused past its end keeps its end marker, so a second one is not spawned.
+				if (songController.CurrentIndex < songController.midiFile.MaxAbsoluteTime) {
+					isSongCompleted = false;
+				}
 			}
 		}else{
 			Application.LoadLevel("PlaylistScene");

@@ -446,15 +446,16 @@ public class SongController : MonoBehaviour {
         float fixedTempo = (float)(60.0 / midiFile.Tempo);
 
         int idxTrack1 = 0, idxTrack2 = 0;
-        // Only the last two tracks play. ProcessMidi halves the volume of the last one.
-        int track1 = midiFile.Tracks - 2, track2 = midiFile.Tracks - 1;
+        // Only the last two tracks play, or the only one. ProcessMidi halves the volume of the last
+        // one.
+        int track1 = Math.Max(midiFile.Tracks - 2, 0), track2 = midiFile.Tracks - 1;
 
         MidiEvent midiEvent1 = midiFile.Events[track1][idxTrack1++];
         MidiEvent midiEvent2 = midiFile.Events[track2][idxTrack2++];
 
-        // Time advances 5 ticks per step, and every event due by that tick is played before
-        // waiting.
-        for (long i = 0; i < midiFile.MaxAbsoluteTime; i = i + 5)
+        // Time advances by the ticks of each frame at the playing speed, and every event due by
+        // that tick is played before waiting for the next frame.
+        for (double i = 0; i < midiFile.MaxAbsoluteTime; i += Time.deltaTime * playingSpeed / 100f / fixedTempo * midiFile.DeltaTicksPerQuarterNote)
         {
             while (midiEvent1.AbsoluteTime <= i)
             {
@@ -470,7 +471,7 @@ public class SongController : MonoBehaviour {
                 }
             }
 
-            while (midiEvent2.AbsoluteTime <= i)
+            while (track2 > track1 && midiEvent2.AbsoluteTime <= i)
             {
                 ProcessMidi(midiFile, midiEvent2);
 
@@ -484,9 +485,7 @@ public class SongController : MonoBehaviour {
                 }
             }
 
-            // Seconds per tick. With 480 ticks per quarter at 0.5 s this is about 1.04 ms, and
-            // WaitForSeconds resumes at most once per frame.
-            yield return new WaitForSeconds((1f / midiFile.DeltaTicksPerQuarterNote) * fixedTempo);
+            yield return null;
         }
     }
 

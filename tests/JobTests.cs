@@ -145,6 +145,7 @@ public class JobTests {
 		Assert.Contains("songText2 \"Light upon the sea / Every day", reached);
 		Assert.Contains("imgStart sprite=Buttons/btnPlay", Game.Run("wait 4.2", "show imgStart"));
 		Assert.False(Game.Songs.IsPlaying);
+		Assert.Contains("sound: Sounds/Piano/C4 1", Game.Run("send objPianoWhite/C4 OnDestroyAnimation"));
 	}
 
 	[Fact]
@@ -297,10 +298,12 @@ public class JobTests {
 	[Fact]
 	public void Job23_PlayMidiFileSoundsEachNoteOnce() {
 		Game.Start(0);
-		string played = Game.Run("call SongController.PlayMidiFile E_01", "wait 10");
+		string played = Game.Run("call SongController.PlayMidiFile E_01", "wait 3.1");
 		Assert.Equal(1, Game.Count(played, "sound: Sounds/Piano/C4 0.79"));
 		Assert.Equal(1, Game.Count(played, "sound: Sounds/Piano/C2 0.28"));
 		Assert.Contains("sound: Sounds/Piano/C5 0.79", played);
+		Game.Songs.PlayingSpeed = 200;
+		Assert.Contains("sound: Sounds/Piano/C5 0.79", Game.Run("wait 1", "call SongController.PlayMidiFile E_01", "wait 1.6"));
 	}
 
 	[Fact]

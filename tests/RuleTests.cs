@@ -83,7 +83,7 @@ public class RuleTests {
 		Assert.Equal(80, Game.Songs.midiFile.Tempo);
 		long before = Game.Songs.CurrentIndex;
 		Game.Run("wait 1");
-		Assert.Equal(600, Game.Songs.CurrentIndex - before);
+		Assert.Equal(640, Game.Songs.CurrentIndex - before);
 		HorizontalLayoutGroup columns = Player.Find("scrollingParent").GetComponent<HorizontalLayoutGroup>();
 		Assert.Equal(3.6f, columns.spacing);
 		Camera.main.aspect = 1.5f;
