@@ -160,10 +160,10 @@ public class PianoSceneScript : MonoBehaviour {
 		rtrKeyboard.offsetMax = new Vector2(rtrKeyboard.offsetMax.x, p_top);
 		rtrKeyboard.offsetMin = new Vector2(rtrKeyboard.offsetMin.x, p_top);
 		
-		RectTransform rtrKeyboard2 = objBackTop.GetComponent<RectTransform>();
-		rtrKeyboard2.offsetMax = new Vector2(rtrKeyboard2.offsetMax.x, p_top);
+		RectTransform rtrBackTop = objBackTop.GetComponent<RectTransform>();
+		rtrBackTop.offsetMax = new Vector2(rtrBackTop.offsetMax.x, p_top);
 		// The top bar's bottom edge sits 6 units below its top edge.
-		rtrKeyboard2.offsetMin = new Vector2(rtrKeyboard2.offsetMin.x, p_top - 6);
+		rtrBackTop.offsetMin = new Vector2(rtrBackTop.offsetMin.x, p_top - 6);
 
 		RectTransform rtrWhite = objPianoWhite.GetComponent<RectTransform>();
 		rtrWhite.offsetMax = new Vector2(rtrWhite.offsetMax.x, p_top);

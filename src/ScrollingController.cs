@@ -125,53 +125,53 @@ public class ScrollingController : MonoBehaviour {
 		int idxTrack2 = songController.IdxTrack2;
 		int idxLyrics = songController.IdxLyrics;
 		long currentIndex = songController.CurrentIndex;
-		int strTrackIdx0, strTrackIdx1, strTrackIdx2;
+		int track0, track1, track2;
 		// With fewer than 2 tracks all three indices point to track 0. The guards on indices 1 and
 		// 2 then let only the second loop play it, so no note is played twice.
 		if (midiFile.Tracks < 2) {
-			strTrackIdx0 = 0;
-			strTrackIdx1 = 0;
-			strTrackIdx2 = 0;
+			track0 = 0;
+			track1 = 0;
+			track2 = 0;
 		}else{
-			strTrackIdx0 = 0;
+			track0 = 0;
 			// With 2 or more tracks, the last two tracks are the played parts and track 0 is read
 			// for tempo and other events. With exactly 2 tracks, track 0 is the first part.
-			strTrackIdx1 = midiFile.Tracks - 2;
-			strTrackIdx2 = midiFile.Tracks - 1; 
+			track1 = midiFile.Tracks - 2;
+			track2 = midiFile.Tracks - 1; 
 		}
-		if (strTrackIdx1 > 0 && idxTrack0 < midiFile.Events[strTrackIdx0].Count) {
-			MidiEvent midiEvent = midiFile.Events [strTrackIdx0] [idxTrack0];
+		if (track1 > 0 && idxTrack0 < midiFile.Events[track0].Count) {
+			MidiEvent midiEvent = midiFile.Events [track0] [idxTrack0];
 			// Every event due by the current tick is processed. A long frame can release several
 			// at once.
 			while (midiEvent.AbsoluteTime <= currentIndex) {
 				this.ProcessMidi (midiFile, midiEvent, idxTrack0);
 				idxTrack0++;
-				if (idxTrack0 < midiFile.Events [strTrackIdx0].Count) {
-					midiEvent = midiFile.Events [strTrackIdx0] [idxTrack0];
+				if (idxTrack0 < midiFile.Events [track0].Count) {
+					midiEvent = midiFile.Events [track0] [idxTrack0];
 				}else{
 					break;
 				}
 			}
 		}
-		if (idxTrack1 < midiFile.Events[strTrackIdx1].Count) {
-			MidiEvent midiEvent = midiFile.Events [strTrackIdx1] [idxTrack1];
+		if (idxTrack1 < midiFile.Events[track1].Count) {
+			MidiEvent midiEvent = midiFile.Events [track1] [idxTrack1];
 			while (midiEvent.AbsoluteTime <= currentIndex) {
 				this.ProcessMidi (midiFile, midiEvent, idxTrack1);
 				idxTrack1++;
-				if (idxTrack1 < midiFile.Events [strTrackIdx1].Count) {
-					midiEvent = midiFile.Events [strTrackIdx1] [idxTrack1];
+				if (idxTrack1 < midiFile.Events [track1].Count) {
+					midiEvent = midiFile.Events [track1] [idxTrack1];
 				}else{
 					break;
 				}
 			}
 		}
-		if (strTrackIdx2 > 0 && idxTrack2 < midiFile.Events[strTrackIdx2].Count) {
-			MidiEvent midiEvent = midiFile.Events [strTrackIdx2] [idxTrack2];
+		if (track2 > 0 && idxTrack2 < midiFile.Events[track2].Count) {
+			MidiEvent midiEvent = midiFile.Events [track2] [idxTrack2];
 			while (midiEvent.AbsoluteTime <= currentIndex) {
 				this.ProcessMidi (midiFile, midiEvent, idxTrack2);
 				idxTrack2++;
-				if (idxTrack2 < midiFile.Events [strTrackIdx2].Count) {
-					midiEvent = midiFile.Events [strTrackIdx2] [idxTrack2];
+				if (idxTrack2 < midiFile.Events [track2].Count) {
+					midiEvent = midiFile.Events [track2] [idxTrack2];
 				}else{
 					break;
 				}
