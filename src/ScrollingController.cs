@@ -263,8 +263,8 @@ public class ScrollingController : MonoBehaviour {
 			string strNoteName = noteOnEvent.NoteName;
 			// Length in seconds = ticks / ticks per quarter × 60 / bpm. For example, 240 ticks at
 			// 480 per quarter and 120 bpm gives 0.25 s.
-			float fltNoteDuration = (float)noteOnEvent.NoteLength/(float)midiFile.DeltaTicksPerQuarterNote * (60f/(float)midiFile.Tempo);
-			float fltVolume = (float)noteOnEvent.Velocity/127f;
+			float fltNoteDuration = (float)noteOnEvent.NoteLength/midiFile.DeltaTicksPerQuarterNote * (60f/(float)midiFile.Tempo);
+			float fltVolume = noteOnEvent.Velocity/127f;
 			string strGameObjectName = strNoteName;
             if (songController.PianoScene == "MagicScene") {
                 // Magic scene puts notes on numbered columns, not keys. The window of five moves
